@@ -35,8 +35,8 @@ namespace TMC
             InitializeComponent();
             // Built from the designer defaults at startup. The button rebuilds it from whatever is
             // typed at that moment. "host,port" is the SQL Server form for an explicit port, and
-            // DBMSSOCN selects TCP/IP.
-            conn.ConnectionString = "Data Source=" + Server_textBox1.Text + "," + Port_textBox1.Text + ";Network Library=DBMSSOCN;Initial Catalog=" + Database_textBox1.Text + ";User ID =" + User_textBox1.Text + ";Password=" + Password_textBox1.Text + ";";
+            // "tcp:" selects TCP/IP.
+            conn.ConnectionString = "Data Source=tcp:" + Server_textBox1.Text + "," + Port_textBox1.Text + ";Initial Catalog=" + Database_textBox1.Text + ";User ID =" + User_textBox1.Text + ";Password=" + Password_textBox1.Text + ";";
             // Written as dd.MM.yyyy and later read back with Convert.ToDateTime under the current
             // culture.
             Date_textBox1.Text = DateTime.Now.ToString("dd.MM.yyyy");
@@ -45,7 +45,7 @@ namespace TMC
         {
             try
             {
-                conn.ConnectionString = "Data Source=" + Server_textBox1.Text + "," + Port_textBox1.Text + ";Network Library=DBMSSOCN;Initial Catalog=" + Database_textBox1.Text + ";User ID =" + User_textBox1.Text + ";Password=" + Password_textBox1.Text + ";";
+                conn.ConnectionString = "Data Source=tcp:" + Server_textBox1.Text + "," + Port_textBox1.Text + ";Initial Catalog=" + Database_textBox1.Text + ";User ID =" + User_textBox1.Text + ";Password=" + Password_textBox1.Text + ";";
                 // Opened only to test the settings; the connection is closed again at once.
                 conn.Open();
                 MessageBox.Show("Соединение установлено!");
