@@ -1,6 +1,7 @@
 using System;
 using System.Data.SqlClient;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -798,13 +799,13 @@ namespace TMC
                         {
                             // The same four fields form the lookup in Get_PNTM. If the key changes
                             // here, Get_PNTM must change with it, or Add_docStr finds no product.
-                            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + NamevidTovM.ToString() + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
+                            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + NamevidTovM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
                             сmd.Parameters.AddWithValue("@nameT", currentField);
                             int RecCount = (int)сmd.ExecuteScalar();
                             if (!(RecCount > 0))
                             {
                                 // KodGr is always 1, Art is empty, and IdPrizlog is always 5.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + NamevidTovM.ToString() + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
+                                сmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + NamevidTovM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
                                 сmd.Parameters.AddWithValue("@nameT", currentField);
                                 сmd.ExecuteNonQuery();
                             }
@@ -972,7 +973,7 @@ namespace TMC
                                 // This statement and the one in the new-document branch insert the
                                 // same columns in the same order. A change to one must be made to
                                 // both.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString() + "," + KolfM.ToString() + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString() + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
                                 // No unit name found for the id gives an empty Edizmer.
                                 сmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
                                 сmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
@@ -1000,7 +1001,7 @@ namespace TMC
                                 // number, so with several matching documents the first one
                                 // returned is used.
                                 RecCount = Get_idDocM(TN, IdgroperM, IdschetsubshetDtM);
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString() + "," + KolfM.ToString() + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString() + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
                                 сmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
                                 сmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
                                 сmd.ExecuteNonQuery();
@@ -1038,7 +1039,7 @@ namespace TMC
         /// </summary>
         private int Get_PNTM(string NamevidTovM, double CenoM, int EdIzId, int NDS)
         {
-            SqlCommand сmd = new SqlCommand("SELECT PNT FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString() + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
+            SqlCommand сmd = new SqlCommand("SELECT PNT FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
             сmd.Parameters.AddWithValue("@nameT", NamevidTovM);
             int PNTM = (int)сmd.ExecuteScalar();
             return PNTM;
