@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # Stand-in for Microsoft SQL Server, which can't be had here. It is not SQL Server: it speaks
 # to Mono's System.Data.SqlClient the small part of the TDS protocol that TMC uses (login, SQL
-# batches and sp_executesql calls with int, float and nvarchar values) and hands each statement
+# batches and sp_executesql calls with int and nvarchar values) and hands each statement
 # to SQLite, which does the real work. One SQLite file per database is kept in a folder; every
 # database is attached under its own name, so "maindatabase..SprEdiz" works as written.
 #
@@ -80,7 +80,7 @@ def error(number, text):
 def column(values):
     """Picks one TDS type for a result column from the values SQLite gave back."""
     present = [v for v in values if v is not None]
-    if any(isinstance(v, (str, bytes)) for v in present) or not present:
+    if any(isinstance(v, str) for v in present) or not present:
         return "s", b"\xE7" + struct.pack("<H", 8000) + COLLATION
     if any(isinstance(v, float) for v in present):
         return "f", b"\x6D\x08"
@@ -93,7 +93,7 @@ def value(kind, v):
     if v is None:
         return b"\xFF\xFF" if kind == "s" else b"\x00"
     if kind == "s":
-        data = (v.decode("utf-8", "replace") if isinstance(v, bytes) else str(v)).encode("utf-16-le")
+        data = str(v).encode("utf-16-le")
         return struct.pack("<H", len(data)) + data
     if kind == "f":
         return b"\x08" + struct.pack("<d", float(v))
@@ -133,36 +133,18 @@ class Reader:
         return struct.unpack(fmt, self.take(struct.calcsize(fmt)))[0]
 
     def parameter(self):
-        """One RPC parameter: (name, value)."""
+        """One RPC parameter, int or nvarchar: (name, value)."""
         name = self.take(self.unpack("<B") * 2).decode("utf-16-le")
         self.take(1)
         kind = self.unpack("<B")
-        if kind in (0x26, 0x6D, 0x68):
+        if kind == 0x26:
             self.take(1)
-            size = self.unpack("<B")
-            raw = self.take(size)
-            if size == 0:
-                return name, None
-            if kind == 0x6D:
-                return name, struct.unpack("<d" if size == 8 else "<f", raw)[0]
-            return name, int.from_bytes(raw, "little", signed=True)
-        if kind in (0xE7, 0xEF):
-            size = self.unpack("<H")
+            raw = self.take(self.unpack("<B"))
+            return name, int.from_bytes(raw, "little", signed=True) if raw else None
+        if kind == 0xE7 and self.unpack("<H") != 0xFFFF:
             self.take(5)
-            if size == 0xFFFF:
-                if self.unpack("<Q") == 0xFFFFFFFFFFFFFFFF:
-                    return name, None
-                raw = b""
-                chunk = self.unpack("<I")
-                while chunk:
-                    raw += self.take(chunk)
-                    chunk = self.unpack("<I")
-            else:
-                size = self.unpack("<H")
-                if size == 0xFFFF:
-                    return name, None
-                raw = self.take(size)
-            return name, raw.decode("utf-16-le")
+            size = self.unpack("<H")
+            return name, None if size == 0xFFFF else self.take(size).decode("utf-16-le")
         raise ValueError("parameter type 0x%02X is not handled" % kind)
 
 
