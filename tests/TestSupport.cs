@@ -110,20 +110,14 @@ sealed class SqlServerStub : IDisposable
 /// <summary>Runs Form1 shown on a thread of its own, under the Russian culture of its users.</summary>
 static class FormRunner
 {
-    public static void Run(Action<TMC.Form1> body)
+    /// <summary>Runs the body on an STA thread of its own under ru-RU, and rethrows what it threw.</summary>
+    public static void OnUiThread(Action body)
     {
         Exception failure = null;
         var thread = new Thread(() =>
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
-            try
-            {
-                using (var form = new TMC.Form1())
-                {
-                    form.Show();
-                    body(form);
-                }
-            }
+            try { body(); }
             catch (Exception ex) { failure = ex; }
         });
         thread.SetApartmentState(ApartmentState.STA);
@@ -131,6 +125,15 @@ static class FormRunner
         thread.Join();
         if (failure != null) ExceptionDispatchInfo.Capture(failure).Throw();
     }
+
+    public static void Run(Action<TMC.Form1> body) => OnUiThread(() =>
+    {
+        using (var form = new TMC.Form1())
+        {
+            form.Show();
+            body(form);
+        }
+    });
 
     public static T Get<T>(this Form form, string name) where T : Control => (T)form.Controls[name];
 

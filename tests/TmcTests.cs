@@ -1,6 +1,6 @@
 using System;
+using System.Globalization;
 using System.Linq;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -27,10 +27,10 @@ public class TmcTests
     }
 
     /// <summary>conn, ЧИТАТЬ ФАЙЛ and prepare_bksa, as the user does before an import.</summary>
-    static void ReadAndPrepare(Form form, SqlServerStub server, string[] rows)
+    static void ReadAndPrepare(Form form, SqlServerStub server, string file)
     {
         form.Connect(server);
-        form.Set("Parse_file_textBox1", FormRunner.StockFile(rows));
+        form.Set("Parse_file_textBox1", file);
         Assert.Empty(form.Press("Parse_file_button2"));
         Assert.Empty(form.Press("button1"));
     }
@@ -39,8 +39,7 @@ public class TmcTests
     public void T1_StartOpensTheWindowWithDefaultsAndToday()
     {
         string[] shown = null;
-        Exception failure = null;
-        var thread = new Thread(() =>
+        FormRunner.OnUiThread(() =>
         {
             var timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -51,13 +50,8 @@ public class TmcTests
                 form.Close();
             };
             timer.Start();
-            try { typeof(TMC.Form1).Assembly.EntryPoint.Invoke(null, null); }
-            catch (Exception ex) { failure = ex; }
+            typeof(TMC.Form1).Assembly.EntryPoint.Invoke(null, null);
         });
-        thread.SetApartmentState(ApartmentState.STA);
-        thread.Start();
-        thread.Join();
-        Assert.Null(failure);
         Assert.Equal(new[] { "True", "TMC", "192.168.66.15", "1433", "dbuser", "malocenka", Today }, shown);
     }
 
@@ -154,14 +148,14 @@ public class TmcTests
         using (var server = Server())
             FormRunner.Run(form =>
             {
-                ReadAndPrepare(form, server, Stock);
+                ReadAndPrepare(form, server, FormRunner.StockFile(Stock));
                 Assert.Empty(form.Press("Test_data_button1"));
                 Assert.Equal("Add_MOL -> OK!\nAdd_products -> OK!\nAdd_docStr -> OK!\n", Log(form, "Test_data_richTextBox1").Replace("\r", ""));
                 Assert.Equal(new[] { "125 Иванов И.И.", "126 Петров П.П." }, server.Rows("SELECT KodSklM, FIO FROM malocenka..SprMolM ORDER BY KodSklM").Select(r => r[0] + " " + r[1]));
-                Assert.Equal(new[] { "Болт 10 796", "Гайка 12.5 166" }, server.Rows("SELECT NameT, Ceno, EdIzId FROM malocenka..SprTovar ORDER BY NameT").Select(r => r[0] + " " + ((double)r[1]).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + r[2]));
+                Assert.Equal(new[] { "Болт 10 796", "Гайка 12.5 166" }, server.Rows("SELECT NameT, Ceno, EdIzId FROM malocenka..SprTovar ORDER BY NameT").Select(r => r[0] + " " + ((double)r[1]).ToString(CultureInfo.InvariantCulture) + " " + r[2]));
                 Assert.Equal(new[] { "ВВОД ОСТАТКОВ 10.99", "ВВОД ОСТАТКОВ 41.1" }, server.Rows("SELECT NameGrOper FROM malocenka..tbGrOper ORDER BY NameGrOper").Select(r => r[0]));
                 // One document per person and account; ItogoM sums ROUND(CenoM*KolfM, 3): 30 + 6.25 and 20.
-                Assert.Equal(new[] { "125 1099 36.25", "126 4101 20" }, server.Rows("SELECT KodSklM, IdschetsubshetDtM, ItogoM FROM malocenka..DocMaloc ORDER BY KodSklM").Select(r => r[0] + " " + r[1] + " " + ((double)r[2]).ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                Assert.Equal(new[] { "125 1099 36.25", "126 4101 20" }, server.Rows("SELECT KodSklM, IdschetsubshetDtM, ItogoM FROM malocenka..DocMaloc ORDER BY KodSklM").Select(r => r[0] + " " + r[1] + " " + ((double)r[2]).ToString(CultureInfo.InvariantCulture)));
                 Assert.Equal(new[] { "Болт шт", "Болт шт", "Гайка кг" }, server.Rows("SELECT NamevidTovM, Edizmer FROM malocenka..StringMaloc ORDER BY NamevidTovM").Select(r => r[0] + " " + r[1]));
 
                 Assert.Empty(form.Press("Test_data_button1"));
@@ -179,7 +173,7 @@ public class TmcTests
             FormRunner.Run(form =>
             {
                 form.Check("KodsklmPlusCheckBox", true);
-                ReadAndPrepare(form, server, Stock);
+                ReadAndPrepare(form, server, FormRunner.StockFile(Stock));
                 Assert.Empty(form.Press("Test_data_button1"));
                 Assert.Equal(new object[] { 6791, 6792 }, server.Rows("SELECT KodSklM FROM malocenka..SprMolM ORDER BY KodSklM").Select(r => r[0]));
                 Assert.Equal(new object[] { 6791, 6792 }, server.Rows("SELECT KodSklM FROM malocenka..DocMaloc ORDER BY KodSklM").Select(r => r[0]));
@@ -193,7 +187,7 @@ public class TmcTests
             FormRunner.Run(form =>
             {
                 form.Set("textBoxOneDt", "41.01");
-                ReadAndPrepare(form, server, Stock);
+                ReadAndPrepare(form, server, FormRunner.StockFile(Stock));
                 Assert.Empty(form.Press("Test_data_button1"));
                 Assert.Equal(new object[] { 126 }, server.Rows("SELECT KodSklM FROM malocenka..DocMaloc").Select(r => r[0]));
                 Assert.Equal(1, server.Count("malocenka..StringMaloc"));
@@ -209,7 +203,7 @@ public class TmcTests
                 FormRunner.Run(form =>
                 {
                     form.Check("Ignore_FIO_checkBox1", codeOnly);
-                    ReadAndPrepare(form, server, twoNames);
+                    ReadAndPrepare(form, server, FormRunner.StockFile(twoNames));
                     Assert.Empty(form.Press("btn_GO_MOL"));
                     Assert.Equal(codeOnly ? 1 : 2, server.Count("malocenka..SprMolM"));
                 });
@@ -222,10 +216,7 @@ public class TmcTests
             FormRunner.Run(form =>
             {
                 form.Check("anal_cbx", true);
-                form.Connect(server);
-                form.Set("Parse_file_textBox1", FormRunner.TextFile(FormRunner.Header + "\tIdschetsubshetDtM", Stock[0] + "\t555"));
-                Assert.Empty(form.Press("Parse_file_button2"));
-                Assert.Empty(form.Press("button1"));
+                ReadAndPrepare(form, server, FormRunner.TextFile(FormRunner.Header + "\tIdschetsubshetDtM", Stock[0] + "\t555"));
                 Assert.Empty(form.Press("Test_data_button1"));
                 Assert.Equal(new object[] { 555 }, server.Rows("SELECT IdschetsubshetDtM FROM malocenka..DocMaloc").Select(r => r[0]));
             });
@@ -237,7 +228,7 @@ public class TmcTests
         using (var server = Server())
             FormRunner.Run(form =>
             {
-                ReadAndPrepare(form, server, Stock);
+                ReadAndPrepare(form, server, FormRunner.StockFile(Stock));
                 Assert.Empty(form.Press("btn_GO_MOL"));
                 Assert.Equal(new[] { 2, 0, 0 }, new[] { "SprMolM", "SprTovar", "DocMaloc" }.Select(t => server.Count("malocenka.." + t)));
                 Assert.Empty(form.Press("btn_GO_PRODUCTS"));
@@ -287,7 +278,7 @@ public class TmcTests
         using (var server = Server())
             FormRunner.Run(form =>
             {
-                ReadAndPrepare(form, server, Stock);
+                ReadAndPrepare(form, server, FormRunner.StockFile(Stock));
                 Assert.Empty(form.Press("Test_data_button1"));
                 Assert.Equal(new[] { "Удалено!" }, form.Press("delete_button1"));
                 Assert.All(new[] { "tbGrOper", "SprMolM", "SprTovar", "DocMaloc", "StringMaloc" }, t => Assert.Equal(0, server.Count("malocenka.." + t)));
