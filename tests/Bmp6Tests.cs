@@ -96,7 +96,8 @@ public class Bmp6Tests
     public void B4_Convert2PacksColumnBlocks()
     {
         string folder = Folders.New();
-        foreach (int height in new[] { 7, 14 })
+        // A strip taller than 14 keeps its first 14 rows.
+        foreach (int height in new[] { 7, 14, 16 })
         {
             string src = Path.Combine(folder, "strip" + height + ".bmp"), dst = Path.Combine(folder, "strip" + height + ".chr");
             using (var b = new Bitmap(40, height))
@@ -109,8 +110,9 @@ public class Bmp6Tests
             byte[] chr = File.ReadAllBytes(dst);
             int block = height == 7 ? 16 : 32;
             Assert.Equal(block * 10, chr.Length);
-            // Colour 5 gives 85 in both planes, plane two 'height' bytes on; the block's rest is 0.
-            Assert.Equal(new byte[] { 85, 85, 0, 255, 255 }, new[] { chr[0], chr[height], chr[block - 1], chr[block], chr[block + height] });
+            // Colour 5 gives 85 in both planes, plane two 'rows' bytes on; the block's rest is 0.
+            int rows = Math.Min(height, 14);
+            Assert.Equal(new byte[] { 85, 85, 0, 255, 255 }, new[] { chr[0], chr[rows], chr[block - 1], chr[block], chr[block + rows] });
         }
     }
 

@@ -193,6 +193,7 @@ namespace BMP2P6G
                     index++;
                 }
             }
+            b.Dispose();
             File.WriteAllBytes(dstname, tmp);
 
             return true;
@@ -209,6 +210,8 @@ namespace BMP2P6G
             if (!File.Exists(srcname)) return false;
             Bitmap b = new Bitmap(srcname);
             int height = b.Height;
+            // A character is at most 14 rows high; rows below that are not read.
+            if (height > 14) height = 14;
             int distance = (height == 7) ? 7 : 14;
             int bufsize = (height == 7) ? 160 : 320;
             int chrsize = (height == 7) ? 9 : 18;
@@ -239,6 +242,7 @@ namespace BMP2P6G
                 index += chrsize;
 
             }
+            b.Dispose();
             
             File.WriteAllBytes(dstname, tmp);
                        
@@ -280,6 +284,8 @@ namespace BMP2P6G
             }
             // Written to the working directory under a fixed name, whatever the arguments were.
             b.Save("out.bmp",ImageFormat.Bmp);
+            n.Dispose();
+            b.Dispose();
 
 
             return true;
