@@ -73,12 +73,13 @@ namespace TMC
         private void Parse_file_button2_Click(object sender, EventArgs e)
         {
             int err_i = 1;
+            StreamReader sr = null;
             try
             {
                 myDateTime = Convert.ToDateTime(Date_textBox1.Text);
                 dataTable = new DataTable();
                 // Files are read as Windows-1251.
-                StreamReader sr = new StreamReader(Parse_file_textBox1.Text, Encoding.GetEncoding(1251));
+                sr = new StreamReader(Parse_file_textBox1.Text, Encoding.GetEncoding(1251));
                 char[] ch = new char[] { '\t' };//Символ разделитель для Split
                 // The first line supplies the column names. Later steps find their fields only by
                 // these exact names, such as TN, FIO, NamevidTovM, CenoM, KolfM, EdIzId, DateVV,
@@ -118,6 +119,7 @@ namespace TMC
             }
             catch (Exception exp)
             {
+                if (sr != null) sr.Close();
                 MessageBox.Show(exp.ToString());
                 MessageBox.Show("СТРОКА: " + err_i.ToString());
             }
