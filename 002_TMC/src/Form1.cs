@@ -730,30 +730,30 @@ namespace TMC
                         // have been read, and the reset below keeps it to once per row.
                         if (kodSklm != -666 && fio != "-666")
                         {
-                            SqlCommand сmd = new SqlCommand("-666", conn);
+                            SqlCommand cmd = new SqlCommand("-666", conn);
                             // With Ignore_FIO_checkBox1 checked, any existing row with the same
                             // KodSklM blocks the insert. Unchecked, both KodSklM and FIO must
                             // match, so one code with two different names produces two rows.
                             if (!Ignore_FIO_checkBox1.Checked)
                             {
-                                сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprMolM WHERE KodSklM =" + kodSklm.ToString() + " AND FIO = @fio", conn);
-                                сmd.Parameters.AddWithValue("@fio", fio);
+                                cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprMolM WHERE KodSklM =" + kodSklm.ToString() + " AND FIO = @fio", conn);
+                                cmd.Parameters.AddWithValue("@fio", fio);
                             }
                             else
                             {
-                                сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprMolM WHERE KodSklM =" + kodSklm.ToString(), conn);
+                                cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprMolM WHERE KodSklM =" + kodSklm.ToString(), conn);
                             }
-                            int RecCount = (int)сmd.ExecuteScalar();
+                            int RecCount = (int)cmd.ExecuteScalar();
                             if (!(RecCount > 0))
                             {
                                 // TABN is always 0. MesInv takes the entry date from the form, not
                                 // from the file.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..SprMolM(idpredpr, TABN, FIO, PrIznos, KodSklM, MesInv, NamePredpr) VALUES(@idpredpr," + (0).ToString() + ",@fio,@prIznos," + kodSklm.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namePredpr)", conn);
-                                сmd.Parameters.AddWithValue("@idpredpr", ID_p_textBox1.Text);
-                                сmd.Parameters.AddWithValue("@fio", fio);
-                                сmd.Parameters.AddWithValue("@prIznos", PrIznos_textBox1.Text);
-                                сmd.Parameters.AddWithValue("@namePredpr", Name_p_textBox1.Text);
-                                сmd.ExecuteNonQuery();
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprMolM(idpredpr, TABN, FIO, PrIznos, KodSklM, MesInv, NamePredpr) VALUES(@idpredpr," + (0).ToString() + ",@fio,@prIznos," + kodSklm.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namePredpr)", conn);
+                                cmd.Parameters.AddWithValue("@idpredpr", ID_p_textBox1.Text);
+                                cmd.Parameters.AddWithValue("@fio", fio);
+                                cmd.Parameters.AddWithValue("@prIznos", PrIznos_textBox1.Text);
+                                cmd.Parameters.AddWithValue("@namePredpr", Name_p_textBox1.Text);
+                                cmd.ExecuteNonQuery();
                             }
                             kodSklm = -666;
                             fio = "-666";
@@ -801,15 +801,15 @@ namespace TMC
                         {
                             // The same four fields form the lookup in Get_PNTM. If the key changes
                             // here, Get_PNTM must change with it, or Add_docStr finds no product.
-                            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + NamevidTovM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
-                            сmd.Parameters.AddWithValue("@nameT", currentField);
-                            int RecCount = (int)сmd.ExecuteScalar();
+                            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + NamevidTovM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
+                            cmd.Parameters.AddWithValue("@nameT", currentField);
+                            int RecCount = (int)cmd.ExecuteScalar();
                             if (!(RecCount > 0))
                             {
                                 // KodGr is always 1, Art is empty, and IdPrizlog is always 5.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + NamevidTovM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
-                                сmd.Parameters.AddWithValue("@nameT", currentField);
-                                сmd.ExecuteNonQuery();
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + NamevidTovM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
+                                cmd.Parameters.AddWithValue("@nameT", currentField);
+                                cmd.ExecuteNonQuery();
                             }
                             currentField = "-666";
                             NamevidTovM = -666;
@@ -839,23 +839,23 @@ namespace TMC
             string[] ars = IdgroperM.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
             string CurIdgroperM = ars[0];
             string CurIdschetsubshetDtM = ars[1];
-            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
-            int RecCount = (int)сmd.ExecuteScalar();
+            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+            int RecCount = (int)cmd.ExecuteScalar();
             // Only a count of exactly 1 reuses the existing group. Zero or several both insert a
             // new one, and the read after the insert then returns the first match.
             if (RecCount == 1)
             {
-                сmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
-                return (int)сmd.ExecuteScalar();
+                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+                return (int)cmd.ExecuteScalar();
             }
             else
             {
                 // Debit and credit are the same account, and the name is built from the parsed
                 // numbers, e.g. "ВВОД ОСТАТКОВ 10.99".
-                сmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(CurIdgroperM).ToString() + "." + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "'," + (1).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + (0).ToString() + ",'Приход'," + (3).ToString() + ")", conn);
-                сmd.ExecuteNonQuery();
-                сmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
-                return (int)сmd.ExecuteScalar();
+                cmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(CurIdgroperM).ToString() + "." + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "'," + (1).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + (0).ToString() + ",'Приход'," + (3).ToString() + ")", conn);
+                cmd.ExecuteNonQuery();
+                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+                return (int)cmd.ExecuteScalar();
             }
         }
         /// <summary>
@@ -967,19 +967,19 @@ namespace TMC
                             // document. A count of exactly 1 appends to that document. Any other
                             // count, including more than one, takes the branch that creates a new
                             // document.
-                            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..DocMaloc WHERE KodSklM =" + TN.ToString() + " AND IdgroperM =" + IdgroperM.ToString() + " AND IdschetsubshetDtM =" + IdschetsubshetDtM.ToString(), conn);
-                            int RecCount = (int)сmd.ExecuteScalar();
+                            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..DocMaloc WHERE KodSklM =" + TN.ToString() + " AND IdgroperM =" + IdgroperM.ToString() + " AND IdschetsubshetDtM =" + IdschetsubshetDtM.ToString(), conn);
+                            int RecCount = (int)cmd.ExecuteScalar();
                             if (RecCount == 1)
                             {
                                 RecCount = Get_idDocM(TN, IdgroperM, IdschetsubshetDtM);
                                 // This statement and the one in the new-document branch insert the
                                 // same columns in the same order. A change to one must be made to
                                 // both.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
                                 // No unit name found for the id gives an empty Edizmer.
-                                сmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
-                                сmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
-                                сmd.ExecuteNonQuery();
+                                cmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
+                                cmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
+                                cmd.ExecuteNonQuery();
                             }
                             else
                             {
@@ -996,17 +996,17 @@ namespace TMC
                                 // Totals are inserted as 0 and filled in only by RecalcItog. The
                                 // enterprise id goes into both IdPredprM and IdPredprMKor, and TN
                                 // goes into both KodSklM and KodsklMKor.
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..DocMaloc(NumDocM, DateDocM, VidDocM, ItogoM, SumNDSM, ItogoIznos, idGrOperM, KodSklM, IdschetsubshetDtM, IdPredprM, IdPredprMKor, KodsklMKor, IdsklM) VALUES(" + NumDocM.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + IdgroperM.ToString() + "," + TN.ToString() + "," + IdschetsubshetDtM.ToString() + ",@idPredpr,@idPredpr," + TN.ToString() + "," + (2).ToString() + ")", conn);
-                                сmd.Parameters.AddWithValue("@idPredpr", ID_p_textBox1.Text);
-                                сmd.ExecuteNonQuery();
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..DocMaloc(NumDocM, DateDocM, VidDocM, ItogoM, SumNDSM, ItogoIznos, idGrOperM, KodSklM, IdschetsubshetDtM, IdPredprM, IdPredprMKor, KodsklMKor, IdsklM) VALUES(" + NumDocM.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + IdgroperM.ToString() + "," + TN.ToString() + "," + IdschetsubshetDtM.ToString() + ",@idPredpr,@idPredpr," + TN.ToString() + "," + (2).ToString() + ")", conn);
+                                cmd.Parameters.AddWithValue("@idPredpr", ID_p_textBox1.Text);
+                                cmd.ExecuteNonQuery();
                                 // The document is read back by its key rather than by the new
                                 // number, so with several matching documents the first one
                                 // returned is used.
                                 RecCount = Get_idDocM(TN, IdgroperM, IdschetsubshetDtM);
-                                сmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
-                                сmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
-                                сmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
-                                сmd.ExecuteNonQuery();
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                cmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
+                                cmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
+                                cmd.ExecuteNonQuery();
                             }
                             TN = -666;
                             FIO = "-666";
@@ -1041,9 +1041,9 @@ namespace TMC
         /// </summary>
         private int Get_PNTM(string NamevidTovM, double CenoM, int EdIzId, int NDS)
         {
-            SqlCommand сmd = new SqlCommand("SELECT PNT FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
-            сmd.Parameters.AddWithValue("@nameT", NamevidTovM);
-            int PNTM = (int)сmd.ExecuteScalar();
+            SqlCommand cmd = new SqlCommand("SELECT PNT FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
+            cmd.Parameters.AddWithValue("@nameT", NamevidTovM);
+            int PNTM = (int)cmd.ExecuteScalar();
             return PNTM;
         }
         /// <summary>
@@ -1052,8 +1052,8 @@ namespace TMC
         /// </summary>
         private string Get_Edizmer(int EdIzId)
         {
-            SqlCommand сmd = new SqlCommand("SELECT Ediz FROM maindatabase..SprEdiz WHERE EdizId =" + EdIzId.ToString(), conn);
-            string Edizmer = (string)сmd.ExecuteScalar();
+            SqlCommand cmd = new SqlCommand("SELECT Ediz FROM maindatabase..SprEdiz WHERE EdizId =" + EdIzId.ToString(), conn);
+            string Edizmer = (string)cmd.ExecuteScalar();
             return Edizmer;
         }
         /// <summary>
@@ -1061,8 +1061,8 @@ namespace TMC
         /// </summary>
         private bool Check_NumDocM(int NumDocM)
         {
-            SqlCommand сmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..DocMaloc WHERE NumDocM =" + NumDocM.ToString(), conn);
-            int RecCount = (int)сmd.ExecuteScalar();
+            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..DocMaloc WHERE NumDocM =" + NumDocM.ToString(), conn);
+            int RecCount = (int)cmd.ExecuteScalar();
             if (RecCount == 0) return false;
             else return true;
         }
@@ -1072,8 +1072,8 @@ namespace TMC
         /// </summary>
         private int Get_idDocM(int TN, int IdgroperM, int IdschetsubshetDtM)
         {
-            SqlCommand сmd = new SqlCommand("SELECT idDocM FROM " + Db + "..DocMaloc WHERE KodSklM =" + TN.ToString() + " AND IdgroperM =" + IdgroperM.ToString() + " AND IdschetsubshetDtM =" + IdschetsubshetDtM.ToString(), conn);
-            return (int)сmd.ExecuteScalar();
+            SqlCommand cmd = new SqlCommand("SELECT idDocM FROM " + Db + "..DocMaloc WHERE KodSklM =" + TN.ToString() + " AND IdgroperM =" + IdgroperM.ToString() + " AND IdschetsubshetDtM =" + IdschetsubshetDtM.ToString(), conn);
+            return (int)cmd.ExecuteScalar();
         }
         /// <summary>
         /// Recalculates ItogoM for every document in the database, not only the imported ones. Each
@@ -1082,8 +1082,8 @@ namespace TMC
         /// </summary>
         private void RecalcItog()
         {
-            SqlCommand сmd = new SqlCommand("UPDATE " + Db + "..DocMaloc SET ItogoM = IsNull((SELECT SUM(ROUND(CenoM * KolfM, 3)) FROM " + Db + "..StringMaloc WHERE " + Db + "..StringMaloc.IdDocM =" + Db + "..DocMaloc.IdDocM), 0)", conn);
-            сmd.ExecuteNonQuery();
+            SqlCommand cmd = new SqlCommand("UPDATE " + Db + "..DocMaloc SET ItogoM = IsNull((SELECT SUM(ROUND(CenoM * KolfM, 3)) FROM " + Db + "..StringMaloc WHERE " + Db + "..StringMaloc.IdDocM =" + Db + "..DocMaloc.IdDocM), 0)", conn);
+            cmd.ExecuteNonQuery();
         }
 
         private void Button1_Click(object sender, EventArgs e)
