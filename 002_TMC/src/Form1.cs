@@ -773,13 +773,12 @@ namespace TMC
         /// <summary>
         /// Creates one product per distinct name, price, unit id and VAT. Rows lacking any of the
         /// four columns add nothing, and an existing match blocks the insert, so a second run adds
-        /// nothing. Here currentField holds the NamevidTovM text and NamevidTovM holds the CenoM
-        /// value.
+        /// nothing.
         /// </summary>
         private void Add_products() 
         {
-            String currentField = "-666";
-            double NamevidTovM = -666;
+            String NamevidTovM = "-666";
+            double CenoM = -666;
             int EdIzId = -666;
             int NDS = -666;
             try
@@ -787,32 +786,32 @@ namespace TMC
                 conn.Open();
                 foreach (DataRow row in dataTable.Rows)
                 {
-                    currentField = "-666";
-                    NamevidTovM = -666;
+                    NamevidTovM = "-666";
+                    CenoM = -666;
                     EdIzId = -666;
                     NDS = -666;
                     foreach (DataColumn col in dataTable.Columns)
                     {
-                        if (col.ColumnName == "NamevidTovM") currentField = row[col].ToString();
-                        if (col.ColumnName == "CenoM") NamevidTovM = Convert.ToDouble(row[col].ToString());
+                        if (col.ColumnName == "NamevidTovM") NamevidTovM = row[col].ToString();
+                        if (col.ColumnName == "CenoM") CenoM = Convert.ToDouble(row[col].ToString());
                         if (col.ColumnName == "EdIzId") EdIzId = Convert.ToInt32(row[col].ToString());
                         if (col.ColumnName == "NDS") NDS = Convert.ToInt32(row[col].ToString());
-                        if (currentField != "-666" && NamevidTovM != -666 && EdIzId != -666 && NDS != -666)
+                        if (NamevidTovM != "-666" && CenoM != -666 && EdIzId != -666 && NDS != -666)
                         {
                             // The same four fields form the lookup in Get_PNTM. If the key changes
                             // here, Get_PNTM must change with it, or Add_docStr finds no product.
-                            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + NamevidTovM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
-                            cmd.Parameters.AddWithValue("@nameT", currentField);
+                            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
+                            cmd.Parameters.AddWithValue("@nameT", NamevidTovM);
                             int RecCount = (int)cmd.ExecuteScalar();
                             if (!(RecCount > 0))
                             {
                                 // KodGr is always 1, Art is empty, and IdPrizlog is always 5.
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + NamevidTovM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
-                                cmd.Parameters.AddWithValue("@nameT", currentField);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
+                                cmd.Parameters.AddWithValue("@nameT", NamevidTovM);
                                 cmd.ExecuteNonQuery();
                             }
-                            currentField = "-666";
-                            NamevidTovM = -666;
+                            NamevidTovM = "-666";
+                            CenoM = -666;
                             EdIzId = -666;
                             NDS = -666;
                         }
@@ -825,7 +824,7 @@ namespace TMC
             {
                 conn.Close();
                 MessageBox.Show("Add_products!!!      " + ex.ToString());
-                MessageBox.Show("Add_products!!!      " + currentField + ":" + NamevidTovM.ToString());
+                MessageBox.Show("Add_products!!!      " + NamevidTovM + ":" + CenoM.ToString());
             }
         }
         /// <summary>
