@@ -748,7 +748,7 @@ namespace TMC
                             {
                                 // TABN is always 0. MesInv takes the entry date from the form, not
                                 // from the file.
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprMolM(idpredpr, TABN, FIO, PrIznos, KodSklM, MesInv, NamePredpr) VALUES(@idpredpr," + (0).ToString() + ",@fio,@prIznos," + kodSklm.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namePredpr)", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprMolM(idpredpr, TABN, FIO, PrIznos, KodSklM, MesInv, NamePredpr) VALUES(@idpredpr,0,@fio,@prIznos," + kodSklm.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namePredpr)", conn);
                                 cmd.Parameters.AddWithValue("@idpredpr", ID_p_textBox1.Text);
                                 cmd.Parameters.AddWithValue("@fio", fio);
                                 cmd.Parameters.AddWithValue("@prIznos", PrIznos_textBox1.Text);
@@ -806,7 +806,7 @@ namespace TMC
                             if (!(RecCount > 0))
                             {
                                 // KodGr is always 1, Art is empty, and IdPrizlog is always 5.
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + "," + (1).ToString() + ",''," + (5).ToString() + ")", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..SprTovar(NameT, Ceno, EdIzId, NDS, KodGr, Art, IdPrizlog) VALUES(@nameT," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + EdIzId.ToString() + "," + NDS.ToString() + ",1,'',5)", conn);
                                 cmd.Parameters.AddWithValue("@nameT", NamevidTovM);
                                 cmd.ExecuteNonQuery();
                             }
@@ -851,7 +851,7 @@ namespace TMC
             {
                 // Debit and credit are the same account, and the name is built from the parsed
                 // numbers, e.g. "ВВОД ОСТАТКОВ 10.99".
-                cmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(CurIdgroperM).ToString() + "." + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "'," + (1).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + (0).ToString() + ",'Приход'," + (3).ToString() + ")", conn);
+                cmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(CurIdgroperM).ToString() + "." + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "',1," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + ",0,'Приход',3)", conn);
                 cmd.ExecuteNonQuery();
                 cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
                 return (int)cmd.ExecuteScalar();
@@ -974,7 +974,7 @@ namespace TMC
                                 // This statement and the one in the new-document branch insert the
                                 // same columns in the same order. A change to one must be made to
                                 // both.
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "',1,0,0,'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',5,@edizmer,0,'',0,'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
                                 // No unit name found for the id gives an empty Edizmer.
                                 cmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
                                 cmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
@@ -995,14 +995,14 @@ namespace TMC
                                 // Totals are inserted as 0 and filled in only by RecalcItog. The
                                 // enterprise id goes into both IdPredprM and IdPredprMKor, and TN
                                 // goes into both KodSklM and KodsklMKor.
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..DocMaloc(NumDocM, DateDocM, VidDocM, ItogoM, SumNDSM, ItogoIznos, idGrOperM, KodSklM, IdschetsubshetDtM, IdPredprM, IdPredprMKor, KodsklMKor, IdsklM) VALUES(" + NumDocM.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + (0).ToString() + "," + IdgroperM.ToString() + "," + TN.ToString() + "," + IdschetsubshetDtM.ToString() + ",@idPredpr,@idPredpr," + TN.ToString() + "," + (2).ToString() + ")", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..DocMaloc(NumDocM, DateDocM, VidDocM, ItogoM, SumNDSM, ItogoIznos, idGrOperM, KodSklM, IdschetsubshetDtM, IdPredprM, IdPredprMKor, KodsklMKor, IdsklM) VALUES(" + NumDocM.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',1,0,0,0," + IdgroperM.ToString() + "," + TN.ToString() + "," + IdschetsubshetDtM.ToString() + ",@idPredpr,@idPredpr," + TN.ToString() + ",2)", conn);
                                 cmd.Parameters.AddWithValue("@idPredpr", ID_p_textBox1.Text);
                                 cmd.ExecuteNonQuery();
                                 // The document is read back by its key rather than by the new
                                 // number, so with several matching documents the first one
                                 // returned is used.
                                 RecCount = Get_idDocM(TN, IdgroperM, IdschetsubshetDtM);
-                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (1).ToString() + "," + (0).ToString() + "," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + (5).ToString() + ",@edizmer," + (0).ToString() + ",''," + (0).ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
+                                cmd = new SqlCommand("INSERT INTO " + Db + "..StringMaloc(CenoM, KolfM, DateVV, idIznos, KolMIzn, NDSM, DateOI, PNTM, CenoMOtpusk, idDocM, DateM, Idprizlog, Edizmer, SumNDSM, Artm, SumIzn, DateDocM, NamevidTovM) VALUES(" + CenoM.ToString(CultureInfo.InvariantCulture) + "," + KolfM.ToString(CultureInfo.InvariantCulture) + ",'" + DateVV.ToString("yyyy-MM-dd HH:mm:ss") + "',1,0,0,'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "'," + Get_PNTM(NamevidTovM, CenoM, EdIzId, NDS).ToString() + "," + CenoM.ToString(CultureInfo.InvariantCulture) + "," + RecCount.ToString() + ",'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',5,@edizmer,0,'',0,'" + myDateTime.ToString("yyyy-MM-dd HH:mm:ss") + "',@namevidTovM)", conn);
                                 cmd.Parameters.AddWithValue("@edizmer", Get_Edizmer(EdIzId) ?? "");
                                 cmd.Parameters.AddWithValue("@namevidTovM", NamevidTovM);
                                 cmd.ExecuteNonQuery();
