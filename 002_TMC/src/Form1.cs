@@ -836,24 +836,24 @@ namespace TMC
         private int Get_IdgroperM(string IdgroperM)
         {
             string[] ars = IdgroperM.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
-            string CurIdgroperM = ars[0];
-            string CurIdschetsubshetDtM = ars[1];
-            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+            string KodSchetDT = ars[0];
+            string KodSubSchetDt = ars[1];
+            SqlCommand cmd = new SqlCommand("SELECT COUNT(*) FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(KodSchetDT).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(KodSubSchetDt).ToString(), conn);
             int RecCount = (int)cmd.ExecuteScalar();
             // Only a count of exactly 1 reuses the existing group. Zero or several both insert a
             // new one, and the read after the insert then returns the first match.
             if (RecCount == 1)
             {
-                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(KodSchetDT).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(KodSubSchetDt).ToString(), conn);
                 return (int)cmd.ExecuteScalar();
             }
             else
             {
                 // Debit and credit are the same account, and the name is built from the parsed
                 // numbers, e.g. "ВВОД ОСТАТКОВ 10.99".
-                cmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(CurIdgroperM).ToString() + "." + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "',1," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + "," + Convert.ToInt32(CurIdgroperM).ToString() + "," + Convert.ToInt32(CurIdschetsubshetDtM).ToString() + ",0,'Приход',3)", conn);
+                cmd = new SqlCommand("INSERT INTO " + Db + "..tbGrOper(NameGrOper, idBuh, KodSchetDT, KodSubSchetDt, KodSchetKt, KodSubSchetKt, IdN, Priznok, GrOper) VALUES('ВВОД ОСТАТКОВ " + Convert.ToInt32(KodSchetDT).ToString() + "." + Convert.ToInt32(KodSubSchetDt).ToString() + "',1," + Convert.ToInt32(KodSchetDT).ToString() + "," + Convert.ToInt32(KodSubSchetDt).ToString() + "," + Convert.ToInt32(KodSchetDT).ToString() + "," + Convert.ToInt32(KodSubSchetDt).ToString() + ",0,'Приход',3)", conn);
                 cmd.ExecuteNonQuery();
-                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(CurIdgroperM).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(CurIdschetsubshetDtM).ToString(), conn);
+                cmd = new SqlCommand("SELECT idGrOper FROM " + Db + "..tbGrOper WHERE Priznok = 'Приход' AND GrOper = 3 AND KodSchetDT =" + Convert.ToInt32(KodSchetDT).ToString() + " AND KodSubSchetDt =" + Convert.ToInt32(KodSubSchetDt).ToString(), conn);
                 return (int)cmd.ExecuteScalar();
             }
         }
