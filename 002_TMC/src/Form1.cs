@@ -730,7 +730,7 @@ namespace TMC
                         // have been read, and the reset below keeps it to once per row.
                         if (kodSklm != -666 && fio != "-666")
                         {
-                            SqlCommand cmd = new SqlCommand("-666", conn);
+                            SqlCommand cmd;
                             // With Ignore_FIO_checkBox1 checked, any existing row with the same
                             // KodSklM blocks the insert. Unchecked, both KodSklM and FIO must
                             // match, so one code with two different names produces two rows.
@@ -1042,8 +1042,7 @@ namespace TMC
         {
             SqlCommand cmd = new SqlCommand("SELECT PNT FROM " + Db + "..SprTovar WHERE NameT = @nameT AND Ceno =" + CenoM.ToString(CultureInfo.InvariantCulture) + " AND EdIzId =" + EdIzId.ToString() + " AND NDS =" + NDS.ToString(), conn);
             cmd.Parameters.AddWithValue("@nameT", NamevidTovM);
-            int PNTM = (int)cmd.ExecuteScalar();
-            return PNTM;
+            return (int)cmd.ExecuteScalar();
         }
         /// <summary>
         /// Returns null when no unit has this id; callers then store an empty string. The unit
@@ -1052,8 +1051,7 @@ namespace TMC
         private string Get_Edizmer(int EdIzId)
         {
             SqlCommand cmd = new SqlCommand("SELECT Ediz FROM maindatabase..SprEdiz WHERE EdizId =" + EdIzId.ToString(), conn);
-            string Edizmer = (string)cmd.ExecuteScalar();
-            return Edizmer;
+            return (string)cmd.ExecuteScalar();
         }
         /// <summary>
         /// True means the number is already taken.
