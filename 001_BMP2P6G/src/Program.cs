@@ -294,21 +294,20 @@ namespace BMP2P6G
         public static void Cut(string srcname)
         {
             // The argument is overwritten. Files 0000.png to 0158.png are read instead.
-            for (int yy = 0; yy < 159;yy++ )
+            for (int count = 0; count < 159;count++ )
             {
-                string filename = yy.ToString("d4");
+                string filename = count.ToString("d4");
                 srcname = filename + ".png";
 
                 Bitmap b = new Bitmap(srcname);
                 Bitmap c = new Bitmap(96,162);
 
-                // xx is the row here. Rows 32-193 and columns 224-319 are copied into a 96x162
-                // picture.
-                for (int xx = 32; xx < 194;xx++)
+                // Rows 32-193 and columns 224-319 are copied into a 96x162 picture.
+                for (int yy = 32; yy < 194;yy++)
                 {
-                    for (int i = 224; i < 320;i++)
+                    for (int xx = 224; xx < 320;xx++)
                     {
-                        c.SetPixel(i - 224, xx - 32, b.GetPixel(i, xx));
+                        c.SetPixel(xx - 224, yy - 32, b.GetPixel(xx, yy));
                     }
                 }
                 
